@@ -7,9 +7,9 @@ using System.Reflection;
 using System.Runtime.InteropServices;
 using System.Text.RegularExpressions;
 
-namespace GalriVio
+namespace CommonFunctions
 {
-    class Common
+    public class Common
     {
         public static string chars { get; set; } = "0123456789abcdefghijklmnopqrstuvwxyzABCDEFGHIJKLMNOPQRSTUVWXYZ";
 
@@ -326,6 +326,50 @@ namespace GalriVio
                 value = Asc(upper) - start;
             }
             return value;
+        }
+
+        /// <summary>
+        /// zet een hoofdletter om in een getal, 'A' = 1, 'B' = 2 (UpperToValue + 1)
+        /// </summary>
+        /// <param name="upper">hoofdlettertekencode</param>
+        /// <returns>getal</returns>
+        public static int UcaseToInt(string upper)
+        {
+            return UpperToValue(upper) + 1;
+        }
+
+        /// <summary>
+        /// waar als alle bits van mask in value staan
+        /// </summary>
+        public static bool And(long value, long mask)
+        {
+            return (value & mask) == mask;
+        }
+
+        /// <summary>
+        /// vervang meerdere spaties door een spatie
+        /// </summary>
+        public static string MultiSpacesToOne(string text)
+        {
+            return Regex.Replace(text, " {2,}", " ");
+        }
+
+        /// <summary>
+        /// maakt een datum-tijd tekst "yyyy-MM-dd HH:mm:ss" die in tijdsvolgorde sorteert
+        /// </summary>
+        /// <param name="year">jaar</param>
+        /// <param name="month">maand als getal of naam</param>
+        /// <param name="day">dag</param>
+        /// <param name="time">tijd "hh:mm:ss:..."</param>
+        /// <returns>datum tekst</returns>
+        public static string ConcatDate(string year, string month, string day, string time)
+        {
+            month = month.Trim();
+            if (!int.TryParse(month, out int m))
+                m = Array.FindIndex(System.Globalization.CultureInfo.InvariantCulture.DateTimeFormat.AbbreviatedMonthNames,
+                    n => n != "" && month.StartsWith(n, StringComparison.OrdinalIgnoreCase)) + 1;
+            var t = time.Trim().Split(':');
+            return $"{year.Trim()}-{m:00}-{int.Parse(day):00} {int.Parse(t[0]):00}:{int.Parse(t[1]):00}:{int.Parse(t[2]):00}";
         }
 
         /// <summary>

@@ -2,6 +2,7 @@ using Microsoft.Win32;
 using System;
 using System.IO;
 using System.Management;
+using CommonFunctions;
 
 namespace GalriVio
 {

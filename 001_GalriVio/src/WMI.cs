@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Management;
 using System.Text;
+using CommonFunctions;
 
 namespace GalriVio
 {

@@ -3,7 +3,6 @@ using System.Windows.Controls;
 
 using VagcLabelFile;
 using VagcLogFile;
-using VagcTools;
 using VagcLogtextView;
 using VagcCoding;
 using System.Runtime.CompilerServices;

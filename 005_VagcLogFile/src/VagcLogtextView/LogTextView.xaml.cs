@@ -4,7 +4,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 
-using VagcTools;
 using VagcLogFile;
 using VagcLogView;
 using VagcData;
@@ -88,8 +87,8 @@ namespace VagcLogtextView
       private static void SetRefVisible(bool value) 
       {
          _reflogvisble = value;
-         ExtraData.AbsView.Refvisible = value;
-         ExtraData.EngineView.Refvisible = value;
+         VagcData.ExtraData.AbsView.Refvisible = value;
+         VagcData.ExtraData.EngineView.Refvisible = value;
       }
    }
 }

@@ -430,7 +430,7 @@ namespace VagcGetLicenseView
             "date=" + DateTime.Now.ToFileTime() + "\r\n" + "disclaimer=" + Settings2.Dclmr.Substring(2) + "\r\n" +
             "current=" + Registration.Key + "\r\n" + "version=" + Versions.Application + "\r\n" +
             "setupid=" + Registration.Setup + "\r\n" + "wmi=" + WMI.WMIstring, Username.ToLower()) + @"</code>" +
-    @"<checksum>" + RegistrationRead.ReglicToVagcLic(RegistrationRead.Vagc) + @"</checksum><user>" + Username + @"</user>";
+    @"<checksum>" + RegistrationRead.ReglicToDaldelorLic(RegistrationRead.Daldelor) + @"</checksum><user>" + Username + @"</user>";
 
             // In the mailto body a raw '&' would start a new query parameter, so it is escaped as
             // %26. The file version keeps the text unchanged.

@@ -4,7 +4,6 @@ using System.IO;
 using System.Linq;
 using System.Windows.Controls;
 using CommonFunctions;
-using VagcCollections;
 using VcdsChangelog;
 
 namespace VagcData.Changelog

@@ -1,0 +1,8 @@
+using System.Windows;
+
+namespace WPFApp
+{
+    public partial class App : Application
+    {
+    }
+}
