@@ -110,16 +110,14 @@ namespace DordeVioView
             item = new SettingViewItem();
             item.Caption = "Engine data";
             item.Enabled = Registration.ABS;
-            // Here the checked state reads bit 0x20 but the tag toggles 0x40; ABS data below does
-            // the reverse.
-            item.Checked = Common.And(Settings.TabVisible, 0x20);
+            item.Checked = Common.And(Settings.TabVisible, 0x40);
             item.Tag = 0x40;
             SettingsExtralist.Add(item);
 
             item = new SettingViewItem();
             item.Caption = "ABS data";
             item.Enabled = Registration.ABS;
-            item.Checked = Common.And(Settings.TabVisible, 0x40);
+            item.Checked = Common.And(Settings.TabVisible, 0x20);
             item.Tag = 0x20;
             SettingsExtralist.Add(item);
 
