@@ -66,9 +66,9 @@ namespace GalriVio
                 // value times a position weight of 1 to 5 times 50. For example, '5' at i = 0
                 // gives asc 6 and weight 4, so it adds 0 + 6*4*50 = 1200.
                 if (asc >= 0) cnt = Decimal.ToInt32(Decimal.Truncate(tot / 7)) + asc * (((i + 8) % 5) + 1) * 50;
-                // Stops before the total would reach 899999, so the returned code always stays
-                // below that.
-                if (tot + cnt >= 899999)
+                // Stops before the total would reach 934464, the bound SymeTia's GetIntSerial
+                // checks the licence with, so the returned code always stays below that.
+                if (tot + cnt >= 934464)
                     break;
                 tot = tot + cnt;
             }

@@ -65,9 +65,9 @@ namespace VagcLCChildlistView
             TextBox tb = (TextBox)sender;
             if(!string.IsNullOrEmpty(tb.Text))
             {
-                // This always edits the first child. The text must be decimal digits within int
-                // range, or Convert.ToInt32 throws.
-                ChildItem ci = LCChildListView.Childs[0];
+                // The Tag holds the child's position in Childs. The text must be decimal digits
+                // within int range, or Convert.ToInt32 throws.
+                ChildItem ci = LCChildListView.Childs[(int)tb.Tag];
                 long value = Convert.ToInt32(tb.Text);
                 // A too-large value sets Maxerror and returns, leaving CurrentValue unchanged.
                 ci.Maxerror = value > ci.GroupboxMaxValue;

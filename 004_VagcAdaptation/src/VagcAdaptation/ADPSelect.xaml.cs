@@ -57,7 +57,6 @@ namespace VagcAdaptation
 
     private void OK_Click(object sender, RoutedEventArgs e)
     {
-      // Cancel never clears DialogResult, so a true value from an earlier dialog stays set.
       DialogResult = lFiles.SelectedIndex > -1 && lFiles.SelectedIndex < lFiles.Items.Count;
       Result = lFiles.SelectedIndex;
       Close();
@@ -234,6 +233,8 @@ namespace VagcAdaptation
           ItemsSource = Currentecu.UdsFiles
         }
       };
+      // Cleared for each showing, so Cancel after an earlier OK takes no file.
+      DialogResult = false;
       w.ShowDialog();
       if (DialogResult)
         Currentecu.UdsFile = Currentecu.UdsFiles[Result];

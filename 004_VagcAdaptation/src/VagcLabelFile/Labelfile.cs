@@ -291,9 +291,8 @@ namespace VagcLabelFile
 
                 if (!string.IsNullOrEmpty(CurrentShortCoding))
                 {
-                    // The substring starts at i, not at CurrentOffset, so it lines up with the
-                    // master offsets only while every earlier master is one character wide.
-                    CCoding.Add(CurrentShortCoding.Substring(i, masteritem.Length));
+                    // The master's digits start at its offset, the sum of the earlier widths.
+                    CCoding.Add(CurrentShortCoding.Substring(CurrentOffset, masteritem.Length));
 
                     if (masteritem.InitialValue == -1)
                         masteritem.InitialValue = Convert.ToInt64(CCoding[i]);

@@ -232,9 +232,9 @@ namespace VagcLogFile
                 {
                     List<string> subsystems = new List<string>();
                     ++count;
-                    // This removes every "ss" in the block, not just the leading one. The first
-                    // two characters left are taken as the module address, as in "01".
-                    string ecu = str.Replace("ss", "").Trim();
+                    // Only the leading "ss" is removed. The first two characters left are taken as
+                    // the module address, as in "01".
+                    string ecu = str.Substring(2).Trim();
                     string add = ecu.Substring(0, 2);
                     if (ecu.Contains("Subsystem"))
                     {

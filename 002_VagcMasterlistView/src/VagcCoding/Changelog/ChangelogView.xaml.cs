@@ -17,7 +17,7 @@ namespace VagcCoding.Changelog
         /// </summary>
         static List<ChangelogItem> Changelogs { get; set; }
         /// <summary>
-        /// Not reset when a new search runs, so it can be past the end of a shorter list.
+        /// Each new search starts at the first entry.
         /// </summary>
         public static int Currentlog { get; set; }
 
@@ -50,6 +50,7 @@ namespace VagcCoding.Changelog
             // Only entries whose Logtype is "Coding" and whose Id and software both match are
             // kept.
             Changelogs = VagcData.Changelog.Changelog.Changelogs.Where(o => o.Logtype == "Coding" && o.Id == lh.Id && o.Software == software).ToList();
+            Currentlog = 0;
             MasterlistView.LogChangeVisible = Changelogs.Count > 0;
             More = Changelogs.Count > 1;
             // An empty result gives a blank item, so the bindings never see null.
@@ -59,6 +60,7 @@ namespace VagcCoding.Changelog
         private static ChangelogItem SelectCurrent()
         {
             ChangelogItem changelog = Changelogs[Currentlog];
+            Installationlist = changelog.Channel;
             // Position is shown 1-based, e.g. Currentlog 0 of 3 shows "( 1/3 )".
             changelog.Titel = string.Format("Coding changes{0} ( {1}/{2} )", Installationlist, Currentlog + 1, Changelogs.Count);
             return changelog;

@@ -54,8 +54,8 @@ namespace VagcAdaptation.Changelog
       // More shows the paging buttons only when there is more than one entry to move between.
       More = Changelogs.Count > 1;
       AdaptationView.LogChangeVisible =  Changelogs.Count > 0;
-      // Currentlog is not reset here, so if a new unit has fewer entries than the old index,
-      // SelectCurrent indexes past the end.
+      // Each new search starts at the first entry.
+      Currentlog = 0;
       CurrentChangelog = Changelogs.Count > 0 ?  SelectCurrent() : new ChangelogItem();
     }
 
