@@ -3,12 +3,21 @@ using Xunit;
 
 namespace VAGC4.Tests
 {
+    /// <summary>
+    /// leden van Common en de string extensies die Log, Labelfile en Changelog gebruiken
+    /// </summary>
     public class CommonTests
     {
         [Fact]
-        public void ConcatDate_sorts_in_time_order()
+        public void Letter_fields_and_missing_matches()
         {
-            Assert.Equal("2021-06-08 09:05:04", Common.ConcatDate("2021", "June", "8", "9:05:04:123"));
+            Assert.Equal(1, Common.UcaseToInt("A"));
+            Assert.Equal(4, Common.UcaseToInt("D"));
+            Assert.Equal(-1, "a,b".GetNthIndex(',', 2));
+            Assert.Equal(-1, "no digits".RegexIndexOf(3, "\\d+"));
+            Assert.Equal("a b c", Common.MultiSpacesToOne("a   b  c"));
+            Assert.True(Common.And(0x25, 0x05));
+            Assert.False(Common.And(0x25, 0x06));
         }
     }
 }
