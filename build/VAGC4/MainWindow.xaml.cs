@@ -44,14 +44,15 @@ namespace WPFApp
 
         public MainWindow()
         {
-            Settings.Applicationpath = AppDomain.CurrentDomain.BaseDirectory;
             // eerste start: de meegeleverde bestanden naar de datamap
             Directory.CreateDirectory(Settings.Datapath);
             if (!File.Exists(Settings.Datapath + "recentLogs.txt"))
-                File.Copy(Settings.Applicationpath + "recentLogs.txt", Settings.Datapath + "recentLogs.txt");
+                File.Copy(AppDomain.CurrentDomain.BaseDirectory + "recentLogs.txt", Settings.Datapath + "recentLogs.txt");
             Settings.Settingspath = Settings.Datapath;
             new Settings(Settings.Datapath);
             new Settings2(Settings.Datapath, null);
+            // na het laden: settings.xml bewaart ook de oude programmamap
+            Settings.Applicationpath = AppDomain.CurrentDomain.BaseDirectory;
 
             // licentie; zonder leesbare licentie blijven alle opties uit
             Registration.AssemblyId = Settings.ProgramGuid();
@@ -73,6 +74,7 @@ namespace WPFApp
 
             AutoUpdater.Check(Versions.Application);
             TabcontrolProps.SetTabs(Settings.TabVisible);
+            Settings.UseUndocumented = Registration.UC && Settings.UseUndocumented;
             LabelFile.UseUndoc = Settings.UseUndocumented;
             Settings.UseChangelog = TabcontrolProps.ChangelogVisible && Changelog.ReadChangeLogs(Settings.Debugpath);
             if (Settings.UseChangelog)
@@ -222,14 +224,16 @@ namespace WPFApp
 
         private void GetLicense_Click(object sender, RoutedEventArgs e)
         {
+            LicenseView view = new LicenseView();
             LicenseView.SetGetLicense();
-            ShowView("Request license", new LicenseView());
+            ShowView("Request license", view);
         }
 
         private void ChangeLicense_Click(object sender, RoutedEventArgs e)
         {
+            LicenseView view = new LicenseView();
             LicenseView.SetChangeLicense();
-            ShowView("Change license", new LicenseView());
+            ShowView("Change license", view);
         }
 
         private void InsertLicense_Click(object sender, RoutedEventArgs e) => LicenseView.InsertLicense();
