@@ -110,9 +110,20 @@ namespace VAGC4.Tests
 
             Assert.Equal(new[] { "01", "03" }, ecus.Select(e => e.Address));
             Assert.Equal("01 Engine", ecus[0].Name);
+            Assert.Equal(new[] { "03C906027AR", "1K0907379AC" }, ecus.Select(e => e.SW));
+            Assert.Equal(new[] { "0000071", "0018753" }, ecus.Select(e => e.Coding));
+            Assert.Equal("MED17.5.20", ecus[0].Component);
+            Assert.Equal("03C906027AR", header.Engine);
             Assert.False(ecus[0].HasError);
             Assert.True(ecus[1].HasError);
             Assert.Equal("en", Log.Language);
+        }
+
+        [Fact]
+        public void Double_click_without_address_word_selects_nothing()
+        {
+            Assert.Equal(-1, Log.Selectfromlog(TestData.Read("obdeleven.txt"), 60));
+            Assert.Equal(-1, Log.Selectfromlog("", 0));
         }
 
         [Fact]

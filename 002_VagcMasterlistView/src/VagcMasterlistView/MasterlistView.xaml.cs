@@ -420,12 +420,13 @@ namespace VagcMasterlistView
 
         /// <summary>
         /// Both lists are restored from InitialCoding, then the first enabled entries are selected
-        /// again.
+        /// again. In double coding InitialCoding is the short code, so the long code is derived
+        /// from it as Paste does.
         /// </summary>
         public static void Revert()
         {
             SCMasterListView.Paste(LabelFile.InitialCoding);
-            LCMasterListView.Paste(LabelFile.InitialCoding);
+            LCMasterListView.Paste(Duocoding ? Convert.ToInt64(LabelFile.InitialCoding).ToString("X" + LabelFile.Label.LongLength) : LabelFile.InitialCoding);
             Selectfirst();
         }
     }

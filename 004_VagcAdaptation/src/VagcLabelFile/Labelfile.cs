@@ -412,7 +412,7 @@ namespace VagcLabelFile
 
             ReadShortCodingChildren(Ma);
 
-            if (Ma.IsCompare)
+            if (Ma.IsCompare && CanCompare)
             {
                 ReadShortREFcoding(Reflogitem.Coding);
             }
@@ -425,7 +425,7 @@ namespace VagcLabelFile
 
             ReadLongCodingChildren(Ma);
 
-            if (Ma.IsCompare)
+            if (Ma.IsCompare && CanCompare)
             {
                 SetReflogChilds();
             }
@@ -576,6 +576,9 @@ namespace VagcLabelFile
         {
             VagcLCChildlistView.LCChildListView.Childs = new ObservableCollection<ChildItem>();
             List<ChildItem> Child = InsertWholeByte();
+            // Every bit box shows its bit of the byte, described or not, so the sum keeps it.
+            if (!string.IsNullOrEmpty(CurrentLongCoding))
+                Child.ForEach(c => { c.IsChecked = CommonFunctions.Common.And(ma.CurrentValue, c.Value); c.CurrentValue = c.IsChecked ? c.Value : 0; });
 
             ChildItem child = null;
 
@@ -673,6 +676,7 @@ namespace VagcLabelFile
                             }
 
                             child.ItemList.Clear();
+                            child.CurrentValue = 0;
 
                             UndocArray = DataSCSC[3].Split(new char[] { (char)8 });
 
@@ -880,6 +884,9 @@ namespace VagcLabelFile
             for (int k3 = startpos + 1; k3 <= endpos; k3++)
             {
                 labeldataChildren[k3].IsCheckbox = false;
+                // The group or list child counts these bits, so they count for nothing here.
+                labeldataChildren[k3].IsChecked = false;
+                labeldataChildren[k3].CurrentValue = 0;
                 if (groupbox) labeldataChildren[k3].Height = 0;
             }
 
@@ -994,6 +1001,8 @@ namespace VagcLabelFile
 
             Fname = FindFname(name, address, SW);
 
+            // A unit without label data shows no tabs of the unit before it.
+            Resetprops();
             Label.Found = !String.IsNullOrEmpty(Fname);
             if (Label.Found)
             {

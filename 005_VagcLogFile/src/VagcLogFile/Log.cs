@@ -30,7 +30,7 @@ namespace VagcLogFile
         private static string straddress = null;
 
         /// <summary>
-        /// Last parsed log, main or reference; each open replaces it.
+        /// The main log's data; a reference log leaves it as it is.
         /// </summary>
         public static LogData Logdata { get; set; } = new LogData();
 
@@ -79,9 +79,9 @@ namespace VagcLogFile
             // before the parts are split, and splitting then adds Engine, DSG and ABS.
             Ecus = ReadLogparts(ReadLogFile(filename, ref header, main, addtorecent), ref header);
             LogData gegevens = new LogData() { Header = header, Ecu = Ecus };
-            Logdata = gegevens;
             if (main)
             {
+                Logdata = gegevens;
                 // Only a main log drives the tree view and sets the address word used for caret
                 // lookup.
                 LogView.LogTree(gegevens);
@@ -420,6 +420,8 @@ namespace VagcLogFile
         {
             string ecuText = Text;
             int logindex = -1;
+            // Without an address word (OBDeleven, or no log open) nothing is selected.
+            if (straddress == null) return logindex;
 
             ecuText = ecuText.Substring(0, CaretIndex);
             if (ecuText.Contains(straddress))
@@ -589,6 +591,7 @@ namespace VagcLogFile
             Text = Text.Replace("Opis sytemu:", "System description:");
             Text = Text.Replace("Kody błędów:", "Trouble codes:");
             Text = Text.Replace("Long coding", "Coding");
+            Text = Text.Replace("Software number:", "\r\nSW#").Replace("Hardware number:", "\r\nHW#").Replace("System description:", "\r\nCOMP#").Replace("Coding:", "\r\nCOD#");
             // Trouble-code headers with no codes are removed first, so that "Fault" only marks
             // modules that have stored faults.
             Text = Regex.Replace(Text, "Trouble codes:\\s+No trouble codes found", "");

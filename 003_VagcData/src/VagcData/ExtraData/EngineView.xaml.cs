@@ -237,9 +237,9 @@ namespace VagcData.ExtraData
                 var data = VZip.VagcZip.Decode(VZip.VagcZip.Unzip(filepath, false, false));
                 var list = CommonFunctions.Common.TextSplit(data, "$$\r\n", true);              //Extradata modified / version  
                 VagcVersions.Versions.Extdata = list[0];
-                // The line count is formatted with dots as thousands separators, for example 12345
-                // becomes "12.345".
-                VagcVersions.Versions.ExtdataLines = (list[1].Count() + list[2].Count() + list[3].Count() + list[4].Count()).ToString("N0").Replace(",", ".");
+                // The line count of sections 1 to 4 is formatted with dots as thousands
+                // separators, for example 12345 becomes "12.345".
+                VagcVersions.Versions.ExtdataLines = list.Skip(1).Take(4).Sum(s => CommonFunctions.Common.TextSplit(s, "\r\n", true).Count).ToString("N0").Replace(",", ".");
                 return list;
             }
             return null;
