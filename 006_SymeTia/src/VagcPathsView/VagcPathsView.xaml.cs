@@ -131,8 +131,8 @@ namespace VagcPathsView
 
         private void ComboBox_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
-            // Index 0 is "Logfiles" and 1 is "Logfiles and UDS", in the order of the ComboBox
-            // items.
+            // Index 0 is "None", 1 "Logfiles" (the log's folder) and 2 "Logfiles and UDS" (Logpath
+            // and Udspath), in the order of the ComboBox items.
             DordeVio.Settings.LogAndUds = ((ComboBox)sender).SelectedIndex;
         }
 
