@@ -628,12 +628,6 @@ namespace VagcLabelFile
                             }
                             catch { }
 
-                            if (!string.IsNullOrEmpty(CurrentLongCoding))
-                            {
-                                if (CommonFunctions.Common.And(ma.CurrentValue, child.Value)) child.IsChecked = true;
-                                if (child.IsChecked) child.CurrentValue = child.Value;
-                            }
-
                             break;
                         case 5:
 
