@@ -216,11 +216,8 @@ namespace WPFApp
         private void Versions_Click(object sender, RoutedEventArgs e) => ShowView("Data versions", new VersionsView());
         private void AppVersions_Click(object sender, RoutedEventArgs e) => ShowView("Program versions", new AppversionsView());
 
-        private void ViewLicense_Click(object sender, RoutedEventArgs e)
-        {
-            LicenseView.SetViewLicense();
-            ShowView("License", new LicenseView());
-        }
+        // de constructor zet de view al in view mode
+        private void ViewLicense_Click(object sender, RoutedEventArgs e) => ShowView("License", new LicenseView());
 
         private void GetLicense_Click(object sender, RoutedEventArgs e)
         {
