@@ -12,7 +12,8 @@ namespace VAGC4.Tests
         [Fact]
         public void Debug_logs_are_read_newest_first_with_their_addresses()
         {
-            Changelog.Changelogs.Clear();
+            // een tweede lezing vervangt de eerste
+            Assert.True(Changelog.ReadChangeLogs(TestData.Path("Debug")));
             Assert.True(Changelog.ReadChangeLogs(TestData.Path("Debug")));
             Changelog.GetChangeAdresses();
 

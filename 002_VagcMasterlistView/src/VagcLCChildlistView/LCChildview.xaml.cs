@@ -65,10 +65,13 @@ namespace VagcLCChildlistView
             TextBox tb = (TextBox)sender;
             if(!string.IsNullOrEmpty(tb.Text))
             {
-                // The Tag holds the child's position in Childs. The text must be decimal digits
-                // within int range, or Convert.ToInt32 throws.
+                // The Tag holds the child's position in Childs. Text that is not a whole number is
+                // left unread.
                 ChildItem ci = LCChildListView.Childs[(int)tb.Tag];
-                long value = Convert.ToInt32(tb.Text);
+                if(!long.TryParse(tb.Text, out long value))
+                {
+                    return;
+                }
                 // A too-large value sets Maxerror and returns, leaving CurrentValue unchanged.
                 ci.Maxerror = value > ci.GroupboxMaxValue;
                 if(ci.Maxerror)

@@ -88,10 +88,8 @@ namespace VagcMasterlistView
             foreach (MasterItem mi in Masters)
             {
                 mi.IsSelected = false;
-                // Reset inside the loop, so with an empty Masters list Currentselected is left
-                // unchanged.
-                Currentselected = -1;
             }
+            Currentselected = -1;
         }
         /// <summary>
         /// Selects only the first master whose IsEnabled is true; if none is enabled, nothing stays
@@ -203,7 +201,8 @@ namespace VagcMasterlistView
             LabelFile.CurrentLongCoding = code;
             foreach (MasterItem mi in Masters)
             {
-                string s = code.Substring(mi.Offset, mi.Length);
+                // Length holds bytes for "M" masters, so their hex digits are twice as many.
+                string s = code.Substring(mi.Offset, mi.Codemode == "M" ? mi.Length * 2 : mi.Length);
                 mi.CurrentValue = Convert.ToInt64(s, 16);
             }
         }

@@ -1,4 +1,6 @@
 using System;
+using System.Globalization;
+using System.Linq;
 using System.Windows.Controls;
 using System.Collections.ObjectModel;
 using System.ComponentModel;
@@ -361,8 +363,9 @@ namespace VagcMasterlistView
                     {
                         case "Button1":
                             // After a valid short code is pasted, the long code is derived from it
-                            // as hex padded to LongLength, so both codes stay in step.
-                            if(CheckPasteLenght(LabelFile.CurrentShortCoding, code))
+                            // as hex padded to LongLength, so both codes stay in step. Text that is
+                            // not decimal changes neither list.
+                            if(CheckPasteLenght(LabelFile.CurrentShortCoding, code) && long.TryParse(code, NumberStyles.None, CultureInfo.InvariantCulture, out _))
                             {
                                 SCMasterListView.Paste(code);
                                 long value = Convert.ToInt64(code);
@@ -373,7 +376,8 @@ namespace VagcMasterlistView
                             break;
 
                         case "Button2":
-                            if(CheckPasteLenght(LabelFile.CurrentLongCoding, code))
+                            // Text that is not hex changes neither list.
+                            if(CheckPasteLenght(LabelFile.CurrentLongCoding, code) && long.TryParse(code, NumberStyles.AllowHexSpecifier, CultureInfo.InvariantCulture, out _))
                             {
                                 LCMasterListView.Paste(code);
                                 // The hex long code is converted to decimal, padded by a format of
@@ -392,11 +396,11 @@ namespace VagcMasterlistView
                             return;
                     }
                 }
-                else if(SC && CheckPasteLenght(LabelFile.InitialCoding, code))
+                else if(SC && CheckPasteLenght(LabelFile.InitialCoding, code) && long.TryParse(code, NumberStyles.None, CultureInfo.InvariantCulture, out _))
                 {
                     SCMasterListView.Paste(code);
                 }
-                else if(LC && CheckPasteLenght(LabelFile.InitialCoding, code))
+                else if(LC && CheckPasteLenght(LabelFile.InitialCoding, code) && code.All(Uri.IsHexDigit))
                 {
                     LCMasterListView.Paste(code);
                 }
@@ -420,13 +424,27 @@ namespace VagcMasterlistView
 
         /// <summary>
         /// Both lists are restored from InitialCoding, then the first enabled entries are selected
-        /// again. In double coding InitialCoding is the short code, so the long code is derived
-        /// from it as Paste does.
+        /// again. In double coding InitialCoding is the coding as the log holds it: the short
+        /// decimal code when it has ShortLength digits, else the long hex code. The other code is
+        /// derived from it as Paste does.
         /// </summary>
         public static void Revert()
         {
-            SCMasterListView.Paste(LabelFile.InitialCoding);
-            LCMasterListView.Paste(Duocoding ? Convert.ToInt64(LabelFile.InitialCoding).ToString("X" + LabelFile.Label.LongLength) : LabelFile.InitialCoding);
+            string shortcode = LabelFile.InitialCoding;
+            string longcode = LabelFile.InitialCoding;
+            if(Duocoding)
+            {
+                if(shortcode.Length == LabelFile.Label.ShortLength)
+                {
+                    longcode = Convert.ToInt64(shortcode).ToString("X" + LabelFile.Label.LongLength);
+                }
+                else
+                {
+                    shortcode = Convert.ToInt64(longcode, 16).ToString(new string('0', LabelFile.Label.ShortLength));
+                }
+            }
+            SCMasterListView.Paste(shortcode);
+            LCMasterListView.Paste(longcode);
             Selectfirst();
         }
     }

@@ -151,10 +151,8 @@ namespace VagcMasterlistView
             foreach(MasterItem mi in Masters)
             {
                 mi.IsSelected = false;
-                // The reset sits inside the loop, so with an empty Masters the old Currentselected
-                // stays.
-                Currentselected = -1;
             }
+            Currentselected = -1;
         }
 
         /// <summary>
@@ -207,7 +205,8 @@ namespace VagcMasterlistView
 
                 foreach(MasterItem mi in LCMasterListView.Masters)
                 {
-                    mi.CurrentValue = Convert.ToInt64(LabelFile.CurrentLongCoding.Substring(mi.Offset, mi.Length), 16);
+                    // Length holds bytes for "M" masters, so their hex digits are twice as many.
+                    mi.CurrentValue = Convert.ToInt64(LabelFile.CurrentLongCoding.Substring(mi.Offset, mi.Codemode == "M" ? mi.Length * 2 : mi.Length), 16);
                 }
                 LabelFile.ReadLongCodingChildren(LCMasterListView.Masters[LCMasterListView.Currentselected]);
                 MasterItem.CurrentValueChanged?.Invoke(LCMasterListView.Masters[Index], EventArgs.Empty);

@@ -88,18 +88,23 @@ namespace VZip
                 memoryStream.Write(gzBuffer, 4, gzBuffer.Length - 4);
 
                 var buffer = new byte[msgLength];
+                int offset = 0;
 
                 // The write leaves the position at the end of the stream, so it must be rewound
                 // before decompressing.
                 memoryStream.Position = 0;
                 using (var decompressStream = new GZipStream(memoryStream, CompressionMode.Decompress))
                 {
-                    // A single Read call may return fewer bytes than msgLength. Any unfilled bytes
-                    // stay zero and end up in the string.
-                    decompressStream.Read(buffer, 0, buffer.Length);
+                    // A single Read call may return fewer bytes than msgLength, so it is repeated
+                    // until the buffer is full or the data ends.
+                    int count;
+                    while (offset < buffer.Length && (count = decompressStream.Read(buffer, offset, buffer.Length - offset)) > 0)
+                    {
+                        offset += count;
+                    }
                 }
 
-                return Encoding.UTF8.GetString(buffer);
+                return Encoding.UTF8.GetString(buffer, 0, offset);
             }
         }
 

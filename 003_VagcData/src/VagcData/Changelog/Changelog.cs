@@ -17,14 +17,14 @@ namespace VagcData.Changelog
         private static readonly string FilenameCoding = "\\Codinglog.csv";
         private static readonly string FilenameAdaptation = "\\Adplog.csv";
         /// <summary>
-        /// Items accumulate across calls because ReadChangeLogs never clears this list, so reading
-        /// twice duplicates entries.
+        /// Each ReadChangeLogs call starts this list anew, so it holds the items of one debug folder.
         /// </summary>
         public static List<ChangelogItem> Changelogs { get; set; } = new List<ChangelogItem>();  //< parsed sorted changelog items
         public static SortedSet<string> Addresses { get; set; }
 
         public static bool ReadChangeLogs(string debugpath)
         {
+            Changelogs = new List<ChangelogItem>();
             if (!String.IsNullOrEmpty(debugpath))
             {
                 ReadCodinglog(debugpath);

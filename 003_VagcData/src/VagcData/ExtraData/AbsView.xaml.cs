@@ -99,7 +99,7 @@ namespace VagcData.ExtraData
 
                 var prcodes = a.prcodes.Split(',');
                 // Always true, because Split returns at least one element. Unlike EngineView,
-                // empty codes are not skipped, and an empty code not in prcodelist throws.
+                // empty codes are not skipped; a code not in prcodelist is shown without text.
                 if (prcodes.Count() > 0)
                 {
                     var cap = "PR-codes";
@@ -111,7 +111,7 @@ namespace VagcData.ExtraData
                             Caption = cap,
                             Code = prcodes[i]
                         };
-                        pr.Value = ExtData.prcodelist[pr.Code];
+                        pr.Value = ExtData.prcodelist.TryGetValue(pr.Code, out string prtext) ? prtext : null;
                         itemlist.Add(pr);
                         cap = "";
                     }

@@ -155,9 +155,8 @@ namespace VagcData.ExtraData
                         pr.Code = prcodes[i];
                         if (pr.Code != "")
                         {
-                            // Throws KeyNotFoundException if the PR code is missing from
-                            // prcodelist; nothing here catches it.
-                            pr.Value = ExtData.prcodelist[pr.Code];
+                            // A PR code missing from prcodelist is shown without text.
+                            pr.Value = ExtData.prcodelist.TryGetValue(pr.Code, out string prtext) ? prtext : null;
                             itemlist.Add(pr);
                             // Only the first added PR code row shows the "Prcodes" caption, and
                             // later ones stay blank to form a group.
@@ -170,9 +169,8 @@ namespace VagcData.ExtraData
                 {
                     EngineCode ecd = ExtData.engineCodelist[es.code];
                     // Stores the engine's base value table for the ABS calculation, so an engine
-                    // read must come before AbsView.ReadABSdata to give it current values. The
-                    // value is never reset, so an unknown engine code leaves the previous engine's
-                    // table in place.
+                    // read must come before AbsView.ReadABSdata to give it current values.
+                    // ReadExtraData clears it for each log, so an unknown engine code leaves none.
                     ExtData.enginebasevalues = ecd.basevalues;
                     pr = new Prdata();
                     // A blank row separates software data from engine specifications.
@@ -402,6 +400,9 @@ namespace VagcData.ExtraData
             var eng = lh.Engine;
             var abs = lh.ABS;
             var dsg = lh.DSG;
+            // Each log starts without engine base values, so its ABS total never uses another
+            // log's engine.
+            ExtData.enginebasevalues = null;
             if (lh.Engine != null)
             {
                 ExtraData.EngineView.ReadEngine(eng, mainlog);

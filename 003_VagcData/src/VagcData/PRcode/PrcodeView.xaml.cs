@@ -191,7 +191,11 @@ namespace VagcData.PRcode
 
                     // Keeps the text from the first <PR> onward, turns each <PR> into a '-'
                     // separator, and cuts everything from the first remaining closing tag to the
-                    // end of its line.
+                    // end of its line. A file without <PR> holds no codes.
+                    if (!prcode.Contains("<PR>"))
+                    {
+                        return;
+                    }
                     prcode = prcode.Substring(prcode.IndexOf("<PR>"));
                     prcode = prcode.Replace("</PR>", "");
                     prcode = Regex.Replace(prcode, "</.*", "");
