@@ -120,9 +120,14 @@ namespace VAGC4.Tests
         }
 
         [Fact]
-        public void Double_click_without_address_word_selects_nothing()
+        public void Double_click_without_address_word_selects_the_module_of_the_line()
         {
-            Assert.Equal(-1, Log.Selectfromlog(TestData.Read("obdeleven.txt"), 60));
+            string text = TestData.Read("obdeleven.txt");
+            Log.Logdata = new LogData() { Ecu = Parts(Log.TranslateOBD11(text, null), out LogHeader header) };
+            Assert.Equal(1, Log.Selectfromlog(text, text.IndexOf("03 Brakes") + 5));
+            // een regel zonder moduleadres, of geen tekst, kiest niets
+            Assert.Equal(-1, Log.Selectfromlog(text, text.IndexOf("Coding: 0000071") + 5));
+            Assert.Equal(-1, Log.Selectfromlog(text, 60));
             Assert.Equal(-1, Log.Selectfromlog("", 0));
         }
 

@@ -159,16 +159,15 @@ namespace VagcAdaptation
           if (map.Software == Currentecu.SW)
           {
             var i = lines[0].IndexOf("HW:");
-            // The length counts from "HW:" itself, so three characters past the next space are
-            // kept too; Trim removes the spaces that come from dashes.
-            map.Hardware = lines[0].Substring(i + 3, (lines[0].IndexOf(" ", i)) - i).Replace("-", " ").Trim();
+            // The value runs from after "HW:" up to the next space; Trim removes the spaces that
+            // come from dashes.
+            map.Hardware = lines[0].Substring(i + 3, (lines[0].IndexOf(" ", i)) - i - 3).Replace("-", " ").Trim();
             i = lines[1].IndexOf("Coding");
             map.Coding = lines[1].Substring(lines[1].IndexOf(":", i) + 1);
             map.Filename = fi.Name;
             map.Filepath = fi.DirectoryName;
-            // Every map gets the date of the current log header, not the file's date, so the sort
-            // at the end keeps the found order.
-            map.Date = Log.CurrentLogheader.Date;
+            // The file's own date, written so that the sort at the end puts the newest first.
+            map.Date = fi.LastWriteTime.ToString("yyyy-MM-dd HH:mm:ss");
             try
             {
               lines = Common.Readlines(fn, 6, 2);
@@ -206,10 +205,11 @@ namespace VagcAdaptation
             // earlier choice is kept.
             if (Currentecu.UdsFile == null)
               ShowAdpSelect();
+            // A cancelled dialog leaves no file to read.
+            if (Currentecu.UdsFile == null)
+              return;
             break;
         }
-        // This is set even when the dialog was cancelled with no file chosen, so UdsFile can still
-        // be null here.
         AdaptationView.Hasadaptationvalues = true;
         if (Uds)
         {
@@ -244,9 +244,9 @@ namespace VagcAdaptation
     {
       ShowAdpSelect();
       ReadAdpfile();
-      // ReadAdpfile has already loaded the file, so the adaptation map is read a second time here,
-      // even for UDS files.
-      Adaptionmaps.ReadAdpmapfile(Currentecu.UdsFile);
+      // ReadAdpfile has already loaded the file; a UDS file is not read again as an adaptation map.
+      if (!Uds)
+        Adaptionmaps.ReadAdpmapfile(Currentecu.UdsFile);
     }
 
   }

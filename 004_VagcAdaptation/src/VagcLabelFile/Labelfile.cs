@@ -70,14 +70,15 @@ namespace VagcLabelFile
 
         /// <summary>
         /// A code line is undocumented when any field carries a "\tU" marker, whether that field is
-        /// followed by a form feed, by a vertical tab, or ends the text. Lines are joined with ';',
-        /// so the end-of-text check applies only to the last line. Empty input gives false.
+        /// followed by a form feed, by a vertical tab, or ends its line. Lines are joined with ';',
+        /// so a marker that ends a line is followed by ';' or ends the text. Empty input gives
+        /// false.
         /// </summary>
         static bool CheckForUndocumented(List<string> codes)
         {
             String a = String.Join(";", codes);
             if (a == "") return false;
-            if (a.Contains("\tU\f") || a.Contains("\tU\v") || a.EndsWith("\tU")) return true;
+            if (a.Contains("\tU\f") || a.Contains("\tU\v") || a.Contains("\tU;") || a.EndsWith("\tU")) return true;
             return false;
         }
 
@@ -207,7 +208,7 @@ namespace VagcLabelFile
         /// <summary>
         /// Double-coded units store one coding value that must be shown both as a short decimal and
         /// as a long hex string. When the read coding does not have the expected length it is
-        /// converted to the other base. Example for "SD": hex "1F" with ShortLength 3 becomes "31".
+        /// converted to the other base. Example for "SD": hex "1F" with ShortLength 3 becomes "031".
         /// </summary>
         private static void RecalcCurrentCoding(string codingmode)
         {
@@ -219,7 +220,8 @@ namespace VagcLabelFile
                         // Read as hex here, so a coding containing non-hex characters throws a
                         // FormatException.
                         long TempCode = Convert.ToInt64(CurrentCoding, 16);
-                        CurrentShortCoding = TempCode.ToString();
+                        // Padded to ShortLength digits, as the masters read it.
+                        CurrentShortCoding = TempCode.ToString("D" + Label.ShortLength.ToString());
                         CalculatedCoding = CurrentShortCoding;
                     }
                     break;
@@ -412,9 +414,10 @@ namespace VagcLabelFile
 
             ReadShortCodingChildren(Ma);
 
+            // SetReflogChilds gives the short form of a double coding to the short reader.
             if (Ma.IsCompare && CanCompare)
             {
-                ReadShortREFcoding(Reflogitem.Coding);
+                SetReflogChilds();
             }
 
         }
@@ -709,12 +712,13 @@ namespace VagcLabelFile
 
                                 // Each choice whose bits match the byte updates the selection, so
                                 // the last matching choice in the list wins. Selectedindex counts
-                                // only the items that were actually added.
+                                // only the items that were actually added, so a hidden
+                                // undocumented choice selects none.
                                 if (CommonFunctions.Common.And(ma.CurrentValue, childcombo.Value))
                                 {
                                     child.CurrentValue = childcombo.Value;
                                     childcombo.IsChecked = true;
-                                    child.Selectedindex = cnt;
+                                    child.Selectedindex = childcombo.IsUndoc && !UseUndoc ? -1 : cnt;
                                 }
 
                                 if (childcombo.IsUndoc)
@@ -1188,7 +1192,7 @@ namespace VagcLabelFile
         /// the short mask length it is treated as long hex and converted to decimal for the short
         /// view; otherwise, if it differs from the long length, it is treated as decimal and
         /// converted to zero-padded hex. Example: "0A" with ShortLength 3 gives RefLongCoding "0A"
-        /// and RefShortCoding "10".
+        /// and RefShortCoding "010".
         /// </summary>
         public static void RecalcREFCoding()
         {
@@ -1196,7 +1200,7 @@ namespace VagcLabelFile
             if (Label.ShortLength != Reflogitem.Coding.Length)
             {
                 RefLongCoding = Reflogitem.Coding;
-                Reflogitem.CalculatedCode = Convert.ToInt64(Reflogitem.Coding, 16).ToString();
+                Reflogitem.CalculatedCode = Convert.ToInt64(Reflogitem.Coding, 16).ToString("D" + Label.ShortLength.ToString());
                 RefShortCoding = Reflogitem.CalculatedCode;
 
             }

@@ -212,6 +212,7 @@ namespace VagcUds
                 item.Parameter = CurrentUdsItem.Parameter;
                 item.Value = CurrentUdsItem.Value;
                 item.Caption = CurrentUdsItem.Caption;
+                item.Adrespart2 = CurrentUdsItem.Adrespart2;
             }
             List<string> textlist = new List<string>
             {

@@ -420,11 +420,10 @@ namespace VagcLogFile
         {
             string ecuText = Text;
             int logindex = -1;
-            // Without an address word (OBDeleven, or no log open) nothing is selected.
-            if (straddress == null) return logindex;
 
             ecuText = ecuText.Substring(0, CaretIndex);
-            if (ecuText.Contains(straddress))
+            // Without an address word (OBDeleven, or no log open) the fallback below is used.
+            if (straddress != null && ecuText.Contains(straddress))
             {
                 ecuText = ecuText.Substring(ecuText.IndexOf(straddress)); // Ecu block at this position
 
@@ -464,6 +463,8 @@ namespace VagcLogFile
                         var espos = ecuText.LastIndexOf("\r\n", ecuText.Length);
                         ecuText = ecuText.Substring(espos).Trim(); // Ecu block at this position
                         string ecu = ecuText.Substring(0, 2);
+                        // A line that does not start with a module address selects nothing.
+                        if (!Logdata.Ecu.Exists(o => o.Address == ecu)) return logindex;
                         for (int i = 0; i < Logdata.Ecu.Count; i++)
                         {
                             if (Logdata.Ecu[i].Address == ecu)
@@ -491,13 +492,15 @@ namespace VagcLogFile
             if (Text.Contains("Coding") & Text.Contains("Address"))
             {
                 Language = "en";
-                // Order matters here. Field labels become markers first, and colons are removed
-                // only after that, so "SW:" and "Coding:" still match.
-                Text = Regex.Replace(Text, "Labels | Labels: | Labels:.", "\r\nLAB#").Replace("Part No", "\r\nPART#").Replace("SW:", "\r\nSW#").Replace("HW", "\r\nHW#").Replace("Component", "\r\nCOMP#").Replace("Coding:", "\r\nCOD#").Replace("No fault code found.", "").Replace("Cannot be reached", "Communication error").Replace(":", "").Replace("--", "-");
+                // The older module format names its fields in full; they become markers before
+                // "Component" and the colons below change them.
                 if (Text.Contains("\"Control Module Part Number: "))
                 {
                     Text = Text.Replace("Control Module Part Number: ", "\r\nSW#").Replace("Component and/or Version: ", "\r\nCOMP#").Replace("Software Coding: ", "\r\nCOD#");
                 }
+                // Order matters here. Field labels become markers first, and colons are removed
+                // only after that, so "SW:" and "Coding:" still match.
+                Text = Regex.Replace(Text, "Labels | Labels: | Labels:.", "\r\nLAB#").Replace("Part No", "\r\nPART#").Replace("SW:", "\r\nSW#").Replace("HW", "\r\nHW#").Replace("Component", "\r\nCOMP#").Replace("Coding:", "\r\nCOD#").Replace("No fault code found.", "").Replace("Cannot be reached", "Communication error").Replace(":", "").Replace("--", "-");
             }
             else if (Convert.ToBoolean(Text.IndexOf("Labeldatei") + 1))
             {

@@ -30,8 +30,8 @@ namespace VagcLogFileView
       public static event EventHandler SelectionChanged;
       public static event PropertyChangedEventHandler StaticPropertyChanged;
       /// <summary>
-      /// The list is static, so every RecentlogsView instance shares it. Each constructor run
-      /// appends the file's entries again.
+      /// The list is static, so every RecentlogsView instance shares it. The file's entries are
+      /// read into it once, by the first view.
       /// </summary>
       private static ObservableCollection<Recentlogitem> _recentlogs = new ObservableCollection<Recentlogitem>();
       public static ObservableCollection<Recentlogitem> Recentlogs
@@ -62,22 +62,25 @@ namespace VagcLogFileView
 
          // Each line of recentLogs.txt is split on ';' as path;icon;kind. Lines with fewer than
          // three fields throw on the fil[1] or fil[2] index.
-         foreach (string l in Common.ReadLines(Settings.Settingspath+"recentLogs.txt", false))
+         if (Recentlogs.Count == 0)
          {
-            string[] fil = l.Split(';');
-            // Entries whose file no longer exists are skipped silently, so the list can be shorter
-            // than the settings file.
-            if (File.Exists(fil[0]))
+            foreach (string l in Common.ReadLines(Settings.Settingspath+"recentLogs.txt", false))
             {
-               var recent = new Recentlogitem();
-               FileInfo fileinfo = new FileInfo(fil[0]);
-               recent.Filename = fileinfo.Name;
-               recent.Path = fileinfo.DirectoryName;
-               recent.Date = fileinfo.CreationTime.ToString();
-               // The second field names an icon under /images, so "abs" becomes "/images/abs.ico".
-               recent.Image = @"/images/" + fil[1] + ".ico";
-               recent.Main = fil[2] == "main";
-               Recentlogs.Add(recent);
+               string[] fil = l.Split(';');
+               // Entries whose file no longer exists are skipped silently, so the list can be shorter
+               // than the settings file.
+               if (File.Exists(fil[0]))
+               {
+                  var recent = new Recentlogitem();
+                  FileInfo fileinfo = new FileInfo(fil[0]);
+                  recent.Filename = fileinfo.Name;
+                  recent.Path = fileinfo.DirectoryName;
+                  recent.Date = fileinfo.CreationTime.ToString();
+                  // The second field names an icon under /images, so "abs" becomes "/images/abs.ico".
+                  recent.Image = @"/images/" + fil[1] + ".ico";
+                  recent.Main = fil[2] == "main";
+                  Recentlogs.Add(recent);
+               }
             }
          }
          this.DataContext = this;

@@ -126,7 +126,7 @@ namespace DordeVio
             XmlTextWriter writer = null;
             try
             {
-                writer = new XmlTextWriter(settingsfile, Encoding.Default)                         // writer to write the XML
+                writer = new XmlTextWriter(settingsfile, Encoding.UTF8)                            // writer to write the XML, in the UTF-8 that the reader expects
                 {
                     Indentation = 4,
                     Formatting = Formatting.Indented
