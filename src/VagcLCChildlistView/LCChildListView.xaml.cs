@@ -131,7 +131,7 @@ namespace VagcLCChildlistView
         /// <summary>
         /// Puts every child back to value 0, unchecked, with the first option selected.
         /// </summary>
-        public static void ChildsChilds()
+        public static void Clear()
         {
             foreach(ChildItem ci in Childs)
             {

@@ -15,7 +15,7 @@ namespace VagcLCChildlistView
         /// This flag is static and shared by all instances, and nothing here resets it. Until the
         /// first mouse or key press on any combo box, selection changes do not recount the master.
         /// </summary>
-        private static bool Mouse = false;
+        private static bool UserInput = false;
 
         public LCChildview()
         {
@@ -52,7 +52,7 @@ namespace VagcLCChildlistView
                 ci.CurrentValue = cbi.Value;
 
                 ChildItem.CurrentValueChanged?.Invoke(ci, EventArgs.Empty);
-                if(Mouse)
+                if(UserInput)
                 {
                     VagcMasterlistView.LCMasterListView.CountMaster(VagcMasterlistView.LCMasterListView.Currentselected);
                 }
@@ -91,13 +91,13 @@ namespace VagcLCChildlistView
 
         private void Cmbchild_PreviewMouseDown(object sender, MouseButtonEventArgs e)
         {
-            Mouse = true;
+            UserInput = true;
             e.Handled = false;
         }
 
         private void Cmbchild_PreviewKeyDown(object sender, KeyEventArgs e)
         {
-            Mouse = true;
+            UserInput = true;
             e.Handled = false;
         }
         #endregion

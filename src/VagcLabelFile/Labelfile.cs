@@ -459,10 +459,10 @@ namespace VagcLabelFile
                 child.Codemode = Convert.ToInt16(DataSCSC[0]);
                 UndocArray = DataSCSC[1].Split(new char[] { '\t' });
                 child.Caption = UndocArray[0];
-                child.IsUndoc = UndocArray.Count() > 1 ? true : false;
+                child.IsUndoc = UndocArray.Count() > 1;
                 // Undocumented entries are still added, but their display flag is set only when
                 // UseUndoc is on.
-                bool addundoc = child.IsUndoc ? UseUndoc ? true : false : true;
+                bool addundoc = !child.IsUndoc || UseUndoc;
 
                 switch (child.Codemode)
                 {
@@ -626,7 +626,7 @@ namespace VagcLabelFile
                             try
                             {
                                 UndocArray = DataSCSC[2].Split(new char[] { '\t' });
-                                child.IsUndoc = UndocArray.Count() > 2 ? true : false;
+                                child.IsUndoc = UndocArray.Count() > 2;
                                 child.Caption = child.IsUndoc ? UseUndoc ? UndocArray[0] : null : UndocArray[0];
                             }
                             catch { }
@@ -702,7 +702,7 @@ namespace VagcLabelFile
                                     t2[0] = t2[0].Replace("$", "");
                                 }
 
-                                childcombo.IsUndoc = t2.Count() > 1 ? true : false;
+                                childcombo.IsUndoc = t2.Count() > 1;
                                 childcombo.Caption = t2[0];
 
                                 // The choice value is the hex text before the first comma of the
@@ -937,7 +937,7 @@ namespace VagcLabelFile
                     }
                     else
                     {
-                        result += CommonFunctions.Common.UcaseToInt(item.ToString());
+                        result += CommonFunctions.Common.UcaseToInt(item);
                     }
                 }
 
@@ -1094,7 +1094,7 @@ namespace VagcLabelFile
                     if (pattern.StartsWith(SW.Substring(0, 2)) && Regex.Match(SW, pattern).Success)
                     {
                         Label.Found = true;
-                        Label.FileName = (string)kv.Value;
+                        Label.FileName = kv.Value;
 
                         return kv.Value;
                     }
@@ -1110,7 +1110,7 @@ namespace VagcLabelFile
                     if (kv.Key.StartsWith(shortSWHW) && Regex.Match(longSWHW, kv.Key).Success)
                     {
                         Label.Found = true;
-                        Label.FileName = (string)kv.Value;
+                        Label.FileName = kv.Value;
                         return kv.Value;
                     }
                 }

@@ -186,7 +186,7 @@ namespace VagcMasterlistView
             {
                 mi.CurrentValue = 0;
             }
-            LCChildListView.ChildsChilds();
+            LCChildListView.Clear();
             // Keeps the coding length but zeroes every digit; throws if no coding has been loaded
             // yet.
             LabelFile.CurrentLongCoding = new string('0', LabelFile.CurrentLongCoding.Length);

@@ -75,8 +75,8 @@ namespace VagcCoding.Child
         /// </summary>
         public bool IsEqual { get { return _isequal; } set { _isequal = value; IsNotEqual = !value; NotifyPropertyChanged("IsEqual"); } }
 
-        bool _inotsequal;
-        public bool IsNotEqual { get { return _inotsequal; } set { _inotsequal = value; NotifyPropertyChanged("IsNotEqual"); } }
+        bool _isnotequal;
+        public bool IsNotEqual { get { return _isnotequal; } set { _isnotequal = value; NotifyPropertyChanged("IsNotEqual"); } }
 
         /// <summary>
         /// Visibility defaults are read from settings when each item is built; later settings
