@@ -91,24 +91,24 @@ namespace VagcAdaptation
         {
             var plainfo = Common.ReadText(filename);
             var lines = Common.ReadLines(filename, false).Where(o => o.StartsWith("A")).ToList();
-            var files = new List<string>();
+            var channels = new List<string>();
             // Each channel takes five lines starting with "A", so every fifth one opens a new
             // channel block.
             for (var f = 0; f < lines.Count; f += 5)
             {
-                files.Add(lines[f]);
+                channels.Add(lines[f]);
             }
 
-            for (var f = 0; f < files.Count(); f++)
+            for (var f = 0; f < channels.Count(); f++)
             {
                 lines = new List<string>();
-                var start = plainfo.IndexOf(files[f]);
+                var start = plainfo.IndexOf(channels[f]);
                 string block;
-                if (f + 1 < files.Count)
+                if (f + 1 < channels.Count)
                 {
                     // Uses the first match of the next header; a repeated header text would give
                     // the wrong span.
-                    var einde = plainfo.IndexOf(files[f + 1]) - start;
+                    var einde = plainfo.IndexOf(channels[f + 1]) - start;
                     block = plainfo.Substring(start, einde);
                 }
                 else
@@ -119,20 +119,20 @@ namespace VagcAdaptation
                 // Joins the channel number (text after the first character up to the first comma)
                 // with lines 1, 3, 5, 7 and 9 of the block; a block with fewer than ten lines
                 // throws.
-                var files2 = lines[0].Substring(1, lines[0].IndexOf(",") - 1) + lines[1];
+                var csvline = lines[0].Substring(1, lines[0].IndexOf(",") - 1) + lines[1];
 
-                files2 += lines[3];
+                csvline += lines[3];
 
-                files2 += lines[5];
+                csvline += lines[5];
 
-                files2 += lines[7];
+                csvline += lines[7];
 
-                files2 += lines[9] + ";";
+                csvline += lines[9] + ";";
 
                 //For use in ReadAdpLines()
-                files[f] = files2.Replace(";", ",");
+                channels[f] = csvline.Replace(";", ",");
             }
-            return files;
+            return channels;
         }
     }
 

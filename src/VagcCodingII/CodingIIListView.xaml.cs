@@ -26,7 +26,7 @@ namespace VagcCodingII
         {
             get
             {
-                return (_currentitem);
+                return _currentitem;
             }
             set
             {

@@ -23,7 +23,7 @@ namespace VagcSecurityAcces
         {
             get
             {
-                return (_currentitem);
+                return _currentitem;
             }
             set
             {
@@ -41,7 +41,7 @@ namespace VagcSecurityAcces
         public static void ReadSafety(List<string> Safetylines)
         {
             SafetyItem safetyitem = new SafetyItem();
-            if (Safetylines.Count == 0 && Safetylines.Count == 0)
+            if (Safetylines.Count == 0)
             {
                 safetyitem.Nodata = true;
                 Currentitem = safetyitem;

@@ -38,7 +38,7 @@ namespace VagcUds
         {
             get
             {
-                return (_currentudsitem);
+                return _currentudsitem;
             }
             set
             {
@@ -58,7 +58,7 @@ namespace VagcUds
         {
             get
             {
-                return (_multifile);
+                return _multifile;
             }
             set
             {
@@ -71,7 +71,7 @@ namespace VagcUds
         {
             get
             {
-                return (_sw);
+                return _sw;
             }
             set
             {
@@ -84,7 +84,7 @@ namespace VagcUds
         {
             get
             {
-                return (_hw);
+                return _hw;
             }
             set
             {
@@ -97,7 +97,7 @@ namespace VagcUds
         {
             get
             {
-                return (_filename);
+                return _filename;
             }
             set
             {
@@ -110,7 +110,7 @@ namespace VagcUds
         {
             get
             {
-                return (_filepath);
+                return _filepath;
             }
             set
             {
@@ -123,7 +123,7 @@ namespace VagcUds
         {
             get
             {
-                return (_filedate);
+                return _filedate;
             }
             set
             {
@@ -136,7 +136,7 @@ namespace VagcUds
         {
             get
             {
-                return (_tmplogchangevisible);
+                return _tmplogchangevisible;
             }
             set
             {
@@ -152,7 +152,7 @@ namespace VagcUds
         {
             get
             {
-                return (_logchangevisible);
+                return _logchangevisible;
             }
             set
             {
@@ -165,7 +165,7 @@ namespace VagcUds
         {
             get
             {
-                return (_coding);
+                return _coding;
             }
             set
             {
@@ -231,7 +231,7 @@ namespace VagcUds
 
         public static void ReadUdsmapfile(AdpmapFile mapfile)
         {
-            if ((mapfile == null || mapfile.Filename == null)) return;
+            if (mapfile == null || mapfile.Filename == null) return;
             string dtopath = mapfile.Filepath + "\\" + mapfile.Filename;
             Filename = mapfile.Filename;
             Filepath = mapfile.Filepath;
@@ -307,8 +307,7 @@ namespace VagcUds
                 // The counter runs across parent and child items, so each item gets a unique line
                 // number in display order.
                 udscounter = udscounter + 1;
-                List<List<string>> data = new List<List<string>>();
-                data = Udslines.Where(o => o[0] == address).ToList();
+                List<List<string>> data = Udslines.Where(o => o[0] == address).ToList();
                 // The first line of a group supplies the parent item's caption and values.
                 List<string> thisline = data[0];
                 // All parent items share this same list, so each sees the full combo list once
@@ -360,7 +359,7 @@ namespace VagcUds
             ftext = ftext.Replace("Switch-off", "Switch off");
             ftext = ftext.Replace("Switch-on", "Switch on");
             ftext = ftext.Replace("Start-stop", "Start stop");
-            return (ftext);
+            return ftext;
         }
 
         private void Button_Click(object sender, RoutedEventArgs e)
