@@ -53,9 +53,9 @@ namespace VagcData.ExtraData
             this.DataContext = this;
         }
 
-        public static void ReadABS(string softw, bool isdsg, bool reflog)
+        public static void ReadABS(string softw, bool isdsg, bool mainlog)
         {
-            if (!reflog)
+            if (!mainlog)
             {
                 RefItemList = new ObservableCollection<Prdata>();
                 RefItemList = ReadABSdata(softw, isdsg);
@@ -76,7 +76,7 @@ namespace VagcData.ExtraData
             var itemlist = new ObservableCollection<Prdata>();
             var pr = new Prdata();
             int bval = 0;
-            var plus = true;
+            var nobasevalue = true;
             dsg = isdsg;
             string swnr = softw.Replace(" ", "");
             if (ExtData.abslist.ContainsKey(swnr))
@@ -153,9 +153,9 @@ namespace VagcData.ExtraData
                 {
                     val = ExtData.enginebasevalues[engval - 1];
                     bval = bval + Convert.ToInt32(val);
-                    // plus stays true unless a base value was added, and the total is shown only
-                    // when it becomes false.
-                    plus = false;                    
+                    // nobasevalue stays true unless a base value was added, and the total is shown
+                    // only when it becomes false.
+                    nobasevalue = false;                    
                 }
                 pr.Value = val;
                 itemlist.Add(pr);
@@ -175,7 +175,7 @@ namespace VagcData.ExtraData
                 {
                     Caption = "Total value"
                 };
-                if (plus == false)
+                if (nobasevalue == false)
                 {
                     pr.Value = bval.ToString();
                 }

@@ -71,12 +71,12 @@ namespace VagcData.ExtraData
         }
 
         /// <summary>
-        /// A reflog of false fills RefItemList and true fills ItemList; ExtData.ReadExtraData
-        /// passes its mainlog flag here, so true means the main log.
+        /// A mainlog of false fills RefItemList and true fills ItemList, as ExtData.ReadExtraData
+        /// passes it.
         /// </summary>
-        public static void ReadEngine(string softw,  bool reflog)
+        public static void ReadEngine(string softw,  bool mainlog)
         {
-            if (!reflog)
+            if (!mainlog)
             {
                 // This empty assignment is replaced on the next line and raises
                 // StaticPropertyChanged a second time.
@@ -393,7 +393,7 @@ namespace VagcData.ExtraData
         }
 
         /// <summary>
-        /// mainlog is passed on as reflog, so true fills each view's main list.
+        /// mainlog is passed on, so true fills each view's main list.
         /// </summary>
         public static void ReadExtraData(VagcLogFile.LogHeader lh, bool mainlog)
         {
