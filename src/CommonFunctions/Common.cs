@@ -229,10 +229,10 @@ namespace CommonFunctions
             }
             string lower = null;
             int sc = 97;
-            int td = (int)(value / 26);
+            int td = value / 26;
             if (td > 0)
             {
-                int ones = (int)(value % 26);
+                int ones = value % 26;
                 lower = Chr(sc + td) + Chr(sc + ones);
             }
             else
@@ -285,10 +285,10 @@ namespace CommonFunctions
             {
                 return null;
             }
-            int td = (int)(value / 26);
+            int td = value / 26;
             if (td > 0)
             {
-                int ones = (int)(value % 26);
+                int ones = value % 26;
                 return Chr(start + td) + Chr(start + ones);
             }
             else
@@ -399,10 +399,10 @@ namespace CommonFunctions
             int max = valchars.Count();
             if (value >= max * max) return null;
 
-            int td = (int)(value / max);
+            int td = value / max;
             if (td > 0)
             {
-                int ones = (int)(value % max);
+                int ones = value % max;
                 return valchars[td] + valchars[ones];
             }
             else

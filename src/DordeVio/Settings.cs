@@ -60,7 +60,7 @@ namespace DordeVio
         public static string Latestversion { get; set; } = "0.0.0.0";
         public static bool ShowReleasenotes { get; set; } = false;
         public static bool HidelogB {get; set; } = false;
-        public static string RunUpdate { get;  set; } = RunUpdate;
+        public static string RunUpdate { get;  set; }
         public static bool Doupdate { get;  set; } = true;
 
         public Settings(string settingspath, string appname = null)
