@@ -137,15 +137,13 @@ namespace DordeVio
                 PropertyInfo[] properties = type.GetProperties();      // get all properties
                 foreach (PropertyInfo property in properties)
                 {
-                    var type1 = type.GetProperty(property.Name);
-
                     // Null properties are not written, so reading leaves their current values in
                     // place.
-                    if (type1.GetValue(settings, null) != null)
+                    if (property.GetValue(settings, null) != null)
                     {
                         writer.WriteStartElement("Setting");               // write a setting item
                         writer.WriteAttributeString("key", property.Name);
-                        writer.WriteAttributeString("value", type1.GetValue(settings, null).ToString());
+                        writer.WriteAttributeString("value", property.GetValue(settings, null).ToString());
                         writer.WriteEndElement();
                     }
                 }
