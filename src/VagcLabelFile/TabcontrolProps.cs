@@ -200,11 +200,11 @@ namespace VagcLabelFile
         }
 
         public bool CodingVisible { get; } = true;
-        private static bool _MeasuringVisible;
+        private static bool _measuringvisible;
         public static bool MeasuringVisible
         {
-            get { return _MeasuringVisible; }
-            set { _MeasuringVisible = value; NotifyStaticPropertyChanged(); }
+            get { return _measuringvisible; }
+            set { _measuringvisible = value; NotifyStaticPropertyChanged(); }
         }
 
         private static bool _outputvisible;

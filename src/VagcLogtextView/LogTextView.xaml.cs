@@ -54,12 +54,12 @@ namespace VagcLogtextView
       /// The initial value comes from MasterlistView.IsCompare when the class is first initialised,
       /// and it is not re-read afterwards.
       /// </summary>
-      private static bool _reflogvisble = MasterlistView.IsCompare;
+      private static bool _reflogvisible = MasterlistView.IsCompare;
       public static bool ReflogVisible
       {
          get
          {
-            return _reflogvisble;
+            return _reflogvisible;
          }
          set 
          {
@@ -86,7 +86,7 @@ namespace VagcLogtextView
       // En hebben we de visiblity van de graphs er bij...
       private static void SetRefVisible(bool value) 
       {
-         _reflogvisble = value;
+         _reflogvisible = value;
          VagcData.ExtraData.AbsView.Refvisible = value;
          VagcData.ExtraData.EngineView.Refvisible = value;
       }

@@ -61,10 +61,9 @@ namespace VagcAdaptation.Changelog
 
     private static ChangelogItem SelectCurrent()
     {
-      var changelog = new ChangelogItem();
       // This returns the stored item itself, not a copy, so the title is written onto the shared
       // changelog entry.
-      changelog = Changelogs[Currentlog];
+      var changelog = Changelogs[Currentlog];
       // The title is 1-based: index 0 of 3 shows as "( 1/3 )".
       changelog.Titel = string.Format("Adaptation changes ( {0}/{1} )",(Currentlog + 1),Changelogs.Count);
       return changelog;
