@@ -5,7 +5,7 @@ using Xunit;
 namespace VAGC4.Tests
 {
     /// <summary>
-    /// V9: de VCDS debuglogs lezen, nieuwste eerst, met hun adressen
+    /// de VCDS debuglogs lezen, nieuwste eerst, met hun adressen
     /// </summary>
     public class ChangelogTests
     {

@@ -5,7 +5,7 @@ using Xunit;
 namespace VAGC4.Tests
 {
     /// <summary>
-    /// V5: de codering uit de referentielog van een dubbel gecodeerde module, kort en lang
+    /// de codering uit de referentielog van een dubbel gecodeerde module, kort en lang
     /// </summary>
     public class CompareTests
     {

@@ -8,7 +8,7 @@ using Xunit;
 namespace VAGC4.Tests
 {
     /// <summary>
-    /// G1: GalriVio schrijft het trial licentierecord in het register (onder Mono in ~/.mono/registry)
+    /// GalriVio schrijft het trial licentierecord in het register (onder Mono in ~/.mono/registry)
     /// </summary>
     public class GalriVioTests : IDisposable
     {

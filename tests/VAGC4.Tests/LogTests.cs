@@ -8,7 +8,7 @@ using Xunit;
 namespace VAGC4.Tests
 {
     /// <summary>
-    /// V2: een log vertalen en in modules splitsen zoals Log.ReadLogFile / OpenLogFile dat doen
+    /// een log vertalen en in modules splitsen zoals Log.ReadLogFile / OpenLogFile dat doen
     /// </summary>
     public class LogTests
     {

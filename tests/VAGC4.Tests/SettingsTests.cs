@@ -6,7 +6,7 @@ using Xunit;
 namespace VAGC4.Tests
 {
     /// <summary>
-    /// V10: instellingen bewaard en opnieuw geladen via SettingsIO
+    /// instellingen bewaard en opnieuw geladen via SettingsIO
     /// </summary>
     public class SettingsTests
     {

@@ -6,7 +6,7 @@ using Xunit;
 namespace VAGC4.Tests
 {
     /// <summary>
-    /// V1: zichtbare tabs uit het masker, en de licentieregel voor de tabs
+    /// zichtbare tabs uit het masker, en de licentieregel voor de tabs
     /// </summary>
     public class TabsTests
     {

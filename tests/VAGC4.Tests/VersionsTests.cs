@@ -4,7 +4,7 @@ using Xunit;
 namespace VAGC4.Tests
 {
     /// <summary>
-    /// V13: versieteksten van de datafiles zoals VersionsView ze toont
+    /// versieteksten van de datafiles zoals VersionsView ze toont
     /// </summary>
     public class VersionsTests
     {
