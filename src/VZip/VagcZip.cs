@@ -8,8 +8,8 @@ using CommonFunctions;
 namespace VZip
 {
     /// <summary>
-    /// Reads and writes gzip-compressed UTF-8 text files, and decodes text packed with a
-    /// six-bits-per-character scheme into UTF-16 text.
+    /// Reads and writes gzip-compressed UTF-8 text files, and decodes Base64 text into UTF-16
+    /// text.
     /// </summary>
     public class VagcZip
     {

@@ -65,10 +65,8 @@ namespace VagcData
         /// Adds dashes for display. "ABCDEFGHIJ" becomes "ABC-DEF-GHI-J". The key must be at least
         /// six characters long, or Insert throws.
         /// </summary>
-        static void AddtoLabellist(string ln)
+        static void AddtoLabellist(string x)
         {
-            string x = ln;
-
             if (x.Length > 9)
             {
                 // The dash at 9 is inserted before the dashes at 6 and 3, so the earlier positions

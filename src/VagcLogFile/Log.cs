@@ -418,10 +418,9 @@ namespace VagcLogFile
         /// </summary>
         public static int Selectfromlog(string Text, int CaretIndex)
         {
-            string ecuText = Text;
             int logindex = -1;
 
-            ecuText = ecuText.Substring(0, CaretIndex);
+            string ecuText = Text.Substring(0, CaretIndex);
             // Without an address word (OBDeleven, or no log open) the fallback below is used.
             if (straddress != null && ecuText.Contains(straddress))
             {
