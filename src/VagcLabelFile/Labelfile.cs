@@ -95,16 +95,16 @@ namespace VagcLabelFile
 
             EcuComments = new List<string>();
 
-            List<string> Datax = Data.Where(o => o.StartsWith("C\t")).ToList();
+            List<string> DataCoding = Data.Where(o => o.StartsWith("C\t")).ToList();
             // The non-short-circuit '|' evaluates both sides. Either a missing current coding or
             // no coding lines gives the empty master view.
-            if (string.IsNullOrEmpty(CurrentCoding) | Datax.Count == 0)
+            if (string.IsNullOrEmpty(CurrentCoding) | DataCoding.Count == 0)
             {
                 ReadEmptyMaster();
             }
             else
             {
-                 foreach (string Datalabel in Datax)
+                 foreach (string Datalabel in DataCoding)
                 {
                     // A coding line is split into a header and its master entries at form feeds.
                     // The tab-separated header holds [1] coding mode, [2] mask and [3] a
@@ -168,15 +168,15 @@ namespace VagcLabelFile
                 }
             }
 
-            props.HasCode = Datax.Count() > 0;
-            props.HasUndocCode = CheckForUndocumented(Datax);
+            props.HasCode = DataCoding.Count() > 0;
+            props.HasUndocCode = CheckForUndocumented(DataCoding);
 
-            List<string> Datadg = Data.Where(o => o.StartsWith("A\t")).ToList();
+            List<string> DataAdaptation = Data.Where(o => o.StartsWith("A\t")).ToList();
 
-            props.HasAdaptation = Datadg.Count() > 0;
+            props.HasAdaptation = DataAdaptation.Count() > 0;
 
-            props.HasUndocAdaptation = CheckForUndocumented(Datadg);
-            VagcAdaptation.AdaptationView.ReadAdaptation(Datadg);
+            props.HasUndocAdaptation = CheckForUndocumented(DataAdaptation);
+            VagcAdaptation.AdaptationView.ReadAdaptation(DataAdaptation);
 
             List<string> DataCod2 = Data.Where(o => o.StartsWith("L\t")).ToList();
             props.HasCoding2 = DataCod2.Count() > 0;
@@ -587,22 +587,22 @@ namespace VagcLabelFile
 
             string[] l = Label.Lmask.Split(new Char[] { ',' });
 
-            List<string> DataSC = LCodes[ma.Position].Split(new char[] { '\v' }).ToList();
+            List<string> DataLC = LCodes[ma.Position].Split(new char[] { '\v' }).ToList();
 
             int lastgroupbox = -1;
             // An entry of "E" at index 1 means the byte has no documented bits, so only the plain
             // checkboxes appear.
-            if (DataSC[1] != "E")
+            if (DataLC[1] != "E")
             {
                 string[] UndocArray =null;
-                DataSC.RemoveAt(0);
+                DataLC.RemoveAt(0);
 
-                for (int i = 0; i < DataSC.Count; i++)
+                for (int i = 0; i < DataLC.Count; i++)
                 {
 
-                    List<string> DataSCSC = DataSC[i].Split(new char[] { ';' }).ToList();
+                    List<string> DataLCLC = DataLC[i].Split(new char[] { ';' }).ToList();
 
-                    int firstpos = Convert.ToInt16(DataSCSC[1]);
+                    int firstpos = Convert.ToInt16(DataLCLC[1]);
 
                     int codemode = -1;
 
@@ -612,7 +612,7 @@ namespace VagcLabelFile
                     }
                     else
                     {
-                        codemode = Convert.ToInt16(DataSCSC[0]);
+                        codemode = Convert.ToInt16(DataLCLC[0]);
                         child = Child[firstpos];
                     }
 
@@ -625,7 +625,7 @@ namespace VagcLabelFile
                             child.Lastpos = child.Firstpos;
                             try
                             {
-                                UndocArray = DataSCSC[2].Split(new char[] { '\t' });
+                                UndocArray = DataLCLC[2].Split(new char[] { '\t' });
                                 child.IsUndoc = UndocArray.Count() > 2;
                                 child.Caption = child.IsUndoc ? UseUndoc ? UndocArray[0] : null : UndocArray[0];
                             }
@@ -637,17 +637,17 @@ namespace VagcLabelFile
                             child = Child[firstpos];
                             child.Codemode = codemode;
                             child.Firstpos = firstpos;
-                            child.Lastpos = Convert.ToInt16(DataSCSC[2]);
+                            child.Lastpos = Convert.ToInt16(DataLCLC[2]);
                             child.Lines = child.Lastpos - child.Firstpos;
-                            child.Resolution = Convert.ToInt16(DataSCSC[3]);
+                            child.Resolution = Convert.ToInt16(DataLCLC[3]);
 
-                            child.Unit = DataSCSC[4];
-                            child.Caption = DataSCSC[5];
+                            child.Unit = DataLCLC[4];
+                            child.Caption = DataLCLC[5];
                             child.Value = 0L;
                             // The maximum is 2^(Lastpos+1)-1 counted from bit 0, e.g. Lastpos 3
                             // gives 15, regardless of Firstpos.
                             child.GroupboxMaxValue = (int)Math.Pow(2, child.Lastpos + 1) - 1;
-                            child.Number = DataSCSC[1] + "-" + DataSCSC[2];
+                            child.Number = DataLCLC[1] + "-" + DataLCLC[2];
                             Child = HideChildren(Child, child.Firstpos, child.Lastpos, true);
                             lastgroupbox = child.Index;
 
@@ -661,9 +661,9 @@ namespace VagcLabelFile
                             child = Child[firstpos];
                             child.Codemode = codemode;
                             child.Firstpos = firstpos;
-                            child.Number = DataSCSC[1] + "-" + DataSCSC[2];
+                            child.Number = DataLCLC[1] + "-" + DataLCLC[2];
 
-                            child.Lastpos = codemode == 7 ? 7 : Convert.ToInt16(DataSCSC[2]);
+                            child.Lastpos = codemode == 7 ? 7 : Convert.ToInt16(DataLCLC[2]);
 
                             if (codemode == 7)
                             {
@@ -675,7 +675,7 @@ namespace VagcLabelFile
                             child.ItemList.Clear();
                             child.CurrentValue = 0;
 
-                            UndocArray = DataSCSC[3].Split(new char[] { (char)8 });
+                            UndocArray = DataLCLC[3].Split(new char[] { (char)8 });
 
                             int cnt = 0;
                             for (int k = 0; k < UndocArray.Count(); k++)
@@ -694,16 +694,15 @@ namespace VagcLabelFile
                                     catch { }
                                 }
 
-                                string t = itemarr[0];
-                                string[] t2 = t.Split(new char[] { '\t' });
-                                if ((t2[0]).EndsWith("$"))
+                                string[] captionarr = itemarr[0].Split(new char[] { '\t' });
+                                if (captionarr[0].EndsWith("$"))
                                 {
                                     childcombo.IsEnabled = false;
-                                    t2[0] = t2[0].Replace("$", "");
+                                    captionarr[0] = captionarr[0].Replace("$", "");
                                 }
 
-                                childcombo.IsUndoc = t2.Count() > 1;
-                                childcombo.Caption = t2[0];
+                                childcombo.IsUndoc = captionarr.Count() > 1;
+                                childcombo.Caption = captionarr[0];
 
                                 // The choice value is the hex text before the first comma of the
                                 // raw item, e.g. "0C,..." gives 12.
@@ -745,7 +744,7 @@ namespace VagcLabelFile
                             child = new ChildItem();
                             child.Codemode = 8;
                             child.IsComment = true;
-                            child.Caption = DataSCSC[2];
+                            child.Caption = DataLCLC[2];
 
                             Child.Add(child);
                             break;
