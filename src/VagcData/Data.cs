@@ -65,17 +65,17 @@ namespace VagcData
         /// Adds dashes for display. "ABCDEFGHIJ" becomes "ABC-DEF-GHI-J". The key must be at least
         /// six characters long, or Insert throws.
         /// </summary>
-        static void AddtoLabellist(string x)
+        static void AddtoLabellist(string key)
         {
-            if (x.Length > 9)
+            if (key.Length > 9)
             {
                 // The dash at 9 is inserted before the dashes at 6 and 3, so the earlier positions
                 // are not shifted.
-                x = x.Insert(9, @"-");
+                key = key.Insert(9, @"-");
             }
 
-            x = x.Insert(6, @"-").Insert(3, @"-");
-            LabelList.Add(x);
+            key = key.Insert(6, @"-").Insert(3, @"-");
+            LabelList.Add(key);
         }
     }
 
